@@ -46,10 +46,11 @@ namespace work
         public DataBase()
         {
             Con.ConnectionString = "server=203.0.113.10,1401;uid=<user>;pwd=<password>;database=DBask";
+            Con.ConnectionString = Environment.GetEnvironmentVariable("DBask") ?? Con.ConnectionString;
         }
 
         //用SQL select语句从数据库查询数据
-        public System.Data.DataSet ExecuteDataSet(string sql)
+        public System.Data.DataSet ExecuteDataSet(string sql, params System.Data.SqlClient.SqlParameter[] parameters)
         {
 
             System.Data.DataSet DataSet = new System.Data.DataSet();
@@ -58,6 +59,7 @@ namespace work
             Command.Connection = Con;
             Command.CommandType = System.Data.CommandType.Text;
             Command.CommandText = sql;
+            Command.Parameters.AddRange(parameters);
 
             // Opening only when closed avoids an exception on a connection that is already open.
             if (Con.State == System.Data.ConnectionState.Closed)
@@ -88,6 +90,12 @@ namespace work
     {
         public ReportWriter()
         {
+        }
+
+        //把记录ID的报表写入当前目录下的ID.xml
+        public void ReprotOver(string ID)
+        {
+            new DataBase().ExecuteDataSet("select * from Report where ID=@ID", new System.Data.SqlClient.SqlParameter("@ID", ID)).WriteXml(ID + ".xml");
         }
     }
     

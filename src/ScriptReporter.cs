@@ -73,11 +73,10 @@ namespace work
             catch
             {
 
-                // A failed fill still returns the DataSet, empty or partly filled, and the
-                // connection is closed either way.
+                // A failed fill closes the connection and passes the exception on to the caller.
                 Command.Dispose();
                 Con.Close();
-                return DataSet;
+                throw;
             }
 
             Command.Dispose();

@@ -1,7 +1,7 @@
 # Stand-in for the SQL Server that DataBase connects to: speaks just enough TDS for Mono's SqlClient
 # (pre-login, login, sp_executesql with NVARCHAR parameters) and hands each query to one in-memory
-# SQLite database, loaded from the .sql files named on the command line. Listens on 127.0.0.1:1401.
-import socketserver, sqlite3, struct, sys
+# SQLite database, loaded from the .sql files named on the command line. Listens on 127.0.0.1, port PORT (else 1401).
+import os, socketserver, sqlite3, struct, sys
 
 db = sqlite3.connect(':memory:', check_same_thread=False)
 for f in sys.argv[1:]:
@@ -53,4 +53,4 @@ class Handler(socketserver.StreamRequestHandler):
             self.wfile.write(struct.pack('>BBH4x', 4, 1, len(reply) + 8) + reply)
 
 socketserver.ThreadingTCPServer.allow_reuse_address = True
-socketserver.ThreadingTCPServer(('127.0.0.1', 1401), Handler).serve_forever()
+socketserver.ThreadingTCPServer(('127.0.0.1', int(os.environ.get('PORT', 1401))), Handler).serve_forever()

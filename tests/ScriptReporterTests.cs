@@ -16,5 +16,13 @@ namespace work
             Assert.Contains("First report", report);
             Assert.DoesNotContain("Second report", report);
         }
+
+        [Fact]
+        public void ReprotOverThrowsWhenTheQueryFails()
+        {
+            // The stand-in on port 1402 holds no Report table.
+            Environment.SetEnvironmentVariable("DBask", "server=127.0.0.1,1402;uid=sa;pwd=sa;database=DBask");
+            Assert.ThrowsAny<Exception>(() => new ReportWriter().ReprotOver("1"));
+        }
     }
 }

@@ -19,8 +19,7 @@ namespace work
         {
             try
             {
-                ReportWriter t1 = new ReportWriter();
-                t1.ReprotOver(ID);
+                new ReportWriter().ReprotOver(ID);
             }
             catch (Exception objError)
             {
